@@ -53,11 +53,11 @@ public class PluginTests
         Serilog.Log.Warning("warning");
         Serilog.Log.Error(new InvalidOperationException("boom"), "error with exception");
         Serilog.Log.Error("error alone");
-        Serilog.Log.Fatal("fatal");
+        Serilog.Log.Fatal(new InvalidOperationException("crash"), "fatal");
         plugin.Dispose();
 
         Assert.Equal(
-            new[] { "Info information 1", "Warn warning", "Error error with exception / boom", "Error error alone", "Warn fatal" },
+            new[] { "Info information 1", "Warn warning", "Error error with exception / boom", "Error error alone", "Error fatal / crash" },
             log.Lines.Skip(1).Take(5));
     }
 

@@ -20,8 +20,8 @@ namespace Plugin.LogEventSinks
         {
             var message = logEvent.RenderMessage(_formatProvider);
 
-            // Only Error carries the exception; Fatal, Debug, Verbose and Warning all go to Warn.
-            if (logEvent.Level == LogEventLevel.Error)
+            // Error and Fatal carry the exception; Debug, Verbose and Warning all go to Warn.
+            if (logEvent.Level >= LogEventLevel.Error)
             {
                 if (logEvent.Exception != null)
                     Resto.Front.Api.PluginContext.Log.Error(message, logEvent.Exception);
